@@ -3,6 +3,12 @@ using System.Runtime.InteropServices;
 
 namespace ReaderB
 {
+    /// <summary>
+    /// What InitRFIDCallBack hands to the library: called back with a block of length bytes that
+    /// the library owns (the UIDs when uidBack is set).
+    /// </summary>
+    public delegate void RFIDCallBack(IntPtr data, Int32 length);
+
     public static class StaticClassReaderB
     {
         /// <summary>
