@@ -6,18 +6,22 @@ using static ReaderB.StaticClassReaderB;
 
 public abstract class ReaderTest : IDisposable
 {
-    protected byte adr = 0xFF;
+    protected byte adr = 0xFF, a, b, c, d;
     protected int handle, error;
 
-    protected ReaderTest() => Assert.Equal(0, OpenNetPort(6000, "127.0.0.1", ref adr, ref handle));
+    protected ReaderTest() => Ok(OpenNetPort(6000, "127.0.0.1", ref adr, ref handle));
 
     public void Dispose() => CloseNetPort(handle);
+
+    protected static void Ok(int returned) => Assert.Equal(0, returned);
+
+    protected static void Fails(int returned) => Assert.NotEqual(0, returned);
 
     protected List<byte[]> Inventory(byte tidFlag = 0, byte adrTid = 0, byte lenTid = 0)
     {
         byte[] data = new byte[256];
         int total = 0, count = 0;
-        Assert.Equal(0, Inventory_G2(ref adr, 4, 0, adrTid, lenTid, tidFlag, data, ref total, ref count, handle));
+        Ok(Inventory_G2(ref adr, 4, 0, adrTid, lenTid, tidFlag, data, ref total, ref count, handle));
         var tags = new List<byte[]>();
         for (int i = 0; i < total; i += 1 + data[i]) tags.Add(data[(i + 1)..(i + 1 + data[i])]);
         Assert.Equal(count, tags.Count);
