@@ -183,7 +183,9 @@ int ReadCard_G2(u8 *a, u8 *epc, u8 mem, u8 w, u8 n, u8 *pwd, u8 madr, u8 mlen, u
 int WriteCard_G2(u8 *a, u8 *epc, u8 mem, u8 w, u8 dlen, u8 *d, u8 *pwd, u8 madr, u8 mlen, u8 mflag,
                  int wnum, u8 elen, int *ec, int h) { TAG(epc, elen); return wr(t, mem, w, dlen / 2, d, pwd, ec); }
 int WriteBlock_G2(u8 *a, u8 *epc, u8 mem, u8 w, u8 dlen, u8 *d, u8 *pwd, u8 madr, u8 mlen, u8 mflag,
-                  int wnum, u8 elen, int *ec, int h) { TAG(epc, elen); return wr(t, mem, w, dlen / 2, d, pwd, ec); }
+                  int wnum, u8 elen, int *ec, int h) {
+    return WriteCard_G2(a, epc, mem, w, dlen, d, pwd, madr, mlen, mflag, wnum, elen, ec, h);
+}
 int EraseCard_G2(u8 *a, u8 *epc, u8 mem, u8 w, u8 n, u8 *pwd, u8 madr, u8 mlen, u8 mflag, u8 elen,
                  int *ec, int h) { TAG(epc, elen); return wr(t, mem, w, n, 0, pwd, ec); }
 int ReadData_G2(u8 *a, u8 *epc, u8 en, u8 mem, u8 w, u8 n, u8 *pwd, u8 mm, u8 *madr, u8 mlen, u8 *mdata,
