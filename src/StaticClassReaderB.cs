@@ -214,7 +214,7 @@ namespace ReaderB
          public static extern Int32 ReadActiveModeData(byte[] ModeData, ref Int32 Datalength, Int32 PortHandle);
 
          [DllImport(DLLNAME)]
-         public static extern Int32 BuzzerAndLEDControl(ref byte  ConAddr, byte AvtiveTime, byte SilentTime, byte Times, Int32 FrmHandle);
+         public static extern Int32 BuzzerAndLEDControl(ref byte  ConAddr, byte AvtiveTime, byte SilentTime, byte Times, Int32 PortHandle);
 
          [DllImport(DLLNAME)]
          public static extern Int32 SetRelay(ref byte  ConAddr, byte RelayStatus, Int32 PortHandle);
@@ -250,10 +250,10 @@ namespace ReaderB
          /// G2 calls. The two families are not interchangeable.
          /// </summary>
          [DllImport(DLLNAME)]
-         public static extern Int32 GetMonza4QTWorkParamter_G2(ref byte ComAdr, byte[] EPC, byte ENum, byte[] Password, byte MaskMem, byte[] MaskAdr, byte MaskLen, byte[] MaskData, ref byte QTcontrol, ref Int32 errorcode, Int32 frmComPortindex);
+         public static extern Int32 GetMonza4QTWorkParamter_G2(ref byte ComAdr, byte[] EPC, byte ENum, byte[] Password, byte MaskMem, byte[] MaskAdr, byte MaskLen, byte[] MaskData, ref byte QTcontrol, ref Int32 errorcode, Int32 PortHandle);
 
          [DllImport(DLLNAME)]
-         public static extern Int32 SetMonza4QTWorkParamter_G2(ref byte ComAdr, byte[] EPC, byte ENum, byte QTcontrol, byte[] Password, byte MaskMem, byte[] MaskAdr, byte MaskLen, byte[] MaskData, ref Int32 errorcode, Int32 frmComPortindex);
+         public static extern Int32 SetMonza4QTWorkParamter_G2(ref byte ComAdr, byte[] EPC, byte ENum, byte QTcontrol, byte[] Password, byte MaskMem, byte[] MaskAdr, byte MaskLen, byte[] MaskData, ref Int32 errorcode, Int32 PortHandle);
 
          [DllImport(DLLNAME)]
          public static extern Int32 SetUserPwd(ref byte ConAddr,byte[] UserPwd,Int32 PortHandle);
@@ -272,10 +272,10 @@ namespace ReaderB
          /// uses single-byte mask fields.
          /// </summary>
          [DllImport(DLLNAME)]
-         public static extern Int32 ReadData_G2(ref byte ComAdr, byte[] EPC, byte ENum, byte Mem, byte WordPtr, byte Num, byte[] Password, byte MaskMem, byte[] MaskAdr, byte MaskLen, byte[] MaskData, byte[] Data, ref Int32 errorcode, Int32 frmComPortindex);
+         public static extern Int32 ReadData_G2(ref byte ComAdr, byte[] EPC, byte ENum, byte Mem, byte WordPtr, byte Num, byte[] Password, byte MaskMem, byte[] MaskAdr, byte MaskLen, byte[] MaskData, byte[] Data, ref Int32 errorcode, Int32 PortHandle);
 
          [DllImport(DLLNAME)]
-         public static extern Int32 WriteData_G2(ref byte ComAdr, byte[] EPC, byte WNum, byte ENum, byte Mem, byte WordPtr, byte[] Wdt, byte[] Password, byte MaskMem, byte[] MaskAdr, byte MaskLen, byte[] MaskData, ref Int32 errorcode, Int32 frmComPortindex);
+         public static extern Int32 WriteData_G2(ref byte ComAdr, byte[] EPC, byte WNum, byte ENum, byte Mem, byte WordPtr, byte[] Wdt, byte[] Password, byte MaskMem, byte[] MaskAdr, byte MaskLen, byte[] MaskData, ref Int32 errorcode, Int32 PortHandle);
 
 
          [DllImport(DLLNAME)]
@@ -289,9 +289,9 @@ namespace ReaderB
          /// library reports how many bytes it placed in cfgData.
          /// </summary>
          [DllImport(DLLNAME)]
-         public static extern Int32 SetCfgParameter(ref byte ComAdr,byte opt,byte cfgNo,byte[] cfgData, Int32 len, Int32 frmComPortindex);
+         public static extern Int32 SetCfgParameter(ref byte ComAdr,byte opt,byte cfgNo,byte[] cfgData, Int32 len, Int32 PortHandle);
 
          [DllImport(DLLNAME)]
-         public static extern Int32 GetCfgParameter(ref byte ComAdr, byte cfgNo, byte[] cfgData, ref Int32 len, Int32 frmComPortindex);
+         public static extern Int32 GetCfgParameter(ref byte ComAdr, byte cfgNo, byte[] cfgData, ref Int32 len, Int32 PortHandle);
     }
 }
