@@ -194,7 +194,7 @@ namespace ReaderB
 
 
          [DllImport(DLLNAME)]
-         public static extern Int32 SetWGParameter(ref byte ConAddr, byte Wg_mode, byte Wg_Data_Inteval, byte Wg_Pulse_Width, byte Wg_Pulse_Inteval, Int32 PortHandle);
+         public static extern Int32 SetWGParameter(ref byte ConAddr, byte Wg_mode, byte Wg_Data_Interval, byte Wg_Pulse_Width, byte Wg_Pulse_Interval, Int32 PortHandle);
 
          /// <summary>
          /// Parameter is a raw byte block whose layout the library defines. It is passed as a plain
@@ -214,7 +214,7 @@ namespace ReaderB
          public static extern Int32 ReadActiveModeData(byte[] ModeData, ref Int32 Datalength, Int32 PortHandle);
 
          [DllImport(DLLNAME)]
-         public static extern Int32 BuzzerAndLEDControl(ref byte  ConAddr, byte AvtiveTime, byte SilentTime, byte Times, Int32 PortHandle);
+         public static extern Int32 BuzzerAndLEDControl(ref byte  ConAddr, byte ActiveTime, byte SilentTime, byte Times, Int32 PortHandle);
 
          [DllImport(DLLNAME)]
          public static extern Int32 SetRelay(ref byte  ConAddr, byte RelayStatus, Int32 PortHandle);
